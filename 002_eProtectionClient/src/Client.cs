@@ -112,7 +112,7 @@ namespace eProtection.Client
         {
             get
             {
-                ArrayList retArray = new ArrayList();
+                ArrayList retArray = serv.aryGetSetExceptionList;
 
                 return retArray;
             }

@@ -172,6 +172,21 @@ namespace Alririo.Style.Controls
 		    }
 	    }
 
+		/// <summary>
+		/// The designer's name for AutoSize.
+		/// </summary>
+		public bool AutoResize
+		{
+			get
+			{
+				return this.AutoSize;
+			}
+			set
+			{
+				this.AutoSize = value;
+			}
+		}
+
 		private System.Windows.Forms.ImageList imageListRadio;
 		private ButtonStates m_State;
 		private int offsetX;

@@ -60,7 +60,7 @@ namespace Security.Tests
 
         public void Dispose()
         {
-            serv.Kill();
+            if (!serv.HasExited) serv.Kill();
             serv.WaitForExit();
             Directory.Delete(Dir, true);
         }

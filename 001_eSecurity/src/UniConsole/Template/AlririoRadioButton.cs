@@ -47,6 +47,13 @@ namespace UniConsole.Template
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(AlririoRadioButton));
+            this.imageListRadio = new System.Windows.Forms.ImageList(this.components);
+            // 
+            // imageListRadio
+            // 
+            this.imageListRadio.ImageSize = new System.Drawing.Size(13, 13);
+            this.imageListRadio.Images.AddStrip(((System.Drawing.Image)(resources.GetObject("imageListRadio.Strip"))));
         }
 
         private void DrawText(Graphics g, Rectangle rect)

@@ -43,12 +43,18 @@ namespace Security.Tests
             return found;
         }
 
-        private static string[] Close(eSecurity.eSecurity panel, DialogResult answer)
+        /// <summary>Closes with the prompt answered; the stand-ins it ran, in any order (they run at once).</summary>
+        private static string[] Close(eSecurity.eSecurity panel, DialogResult answer, int expected)
         {
             File.Delete(Calls);
             Answer(f => f.GetType().Name.Contains("MessageBox"), answer, () => ServiceFixture.Call(panel, "buttonClose_Click", null, EventArgs.Empty));
-            Thread.Sleep(500);
-            return File.Exists(Calls) ? File.ReadAllLines(Calls) : new string[0];
+            string[] calls = new string[0];
+            for (int i = 0; i < 50 && (i < 5 || calls.Length < expected); i++)
+            {
+                Thread.Sleep(100);
+                if (File.Exists(Calls)) calls = File.ReadAllLines(Calls);
+            }
+            return calls.OrderBy(c => c).ToArray();
         }
 
         [Fact]
@@ -67,24 +73,24 @@ namespace Security.Tests
         public void Close_ChangedLevel_SetsItAndRunsBootcfg_YesAlsoRestarts_NoDoesNot_CancelAndUnchangedRunNothing()
         {
             using (eSecurity.eSecurity panel = Panel("OptIn"))
-                Assert.Empty(Close(panel, DialogResult.Yes));
+                Assert.Empty(Close(panel, DialogResult.Yes, 0));
 
             using (eSecurity.eSecurity panel = Panel("OptIn"))
             {
                 F<RadioButton>(panel, "radioPartialApp").Checked = true;
-                Assert.Equal(new[] { "bootcfg ", "shutdown -r -t 0" }, Close(panel, DialogResult.Yes));
-                Assert.Equal("OptOut", fx.StoredLevel());
+                Assert.Equal(new[] { "bootcfg ", "shutdown -r -t 0" }, Close(panel, DialogResult.Yes, 2));
+                Assert.Equal("OptOut", fx.StoredLevel("OptOut"));
             }
             using (eSecurity.eSecurity panel = Panel("OptOut"))
             {
                 F<RadioButton>(panel, "radioAlwaysOff").Checked = true;
-                Assert.Equal(new[] { "bootcfg " }, Close(panel, DialogResult.No));
-                Assert.Equal("AlwaysOff", fx.StoredLevel());
+                Assert.Equal(new[] { "bootcfg " }, Close(panel, DialogResult.No, 1));
+                Assert.Equal("AlwaysOff", fx.StoredLevel("AlwaysOff"));
             }
             using (eSecurity.eSecurity panel = Panel("AlwaysOff"))
             {
                 F<RadioButton>(panel, "radioMSOnly").Checked = true;
-                Assert.Empty(Close(panel, DialogResult.Cancel));
+                Assert.Empty(Close(panel, DialogResult.Cancel, 0));
             }
         }
 

@@ -46,16 +46,23 @@ namespace Security.Tests
             }
         }
 
-        public string StoredLevel()
+        /// <summary>The level in bcdedit's store, once it is awaited or after 5 s: the service does
+        /// not wait for the bcdedit.exe it runs.</summary>
+        public string StoredLevel(string awaited)
         {
-            return File.Exists(Store) ? File.ReadAllText(Store).Trim() : "";
+            string level = "";
+            for (int i = 0; i < 100 && level != awaited; i++)
+            {
+                if (i > 0) Thread.Sleep(50);
+                level = File.Exists(Store) ? File.ReadAllText(Store).Trim() : "";
+            }
+            return level;
         }
 
-        /// <summary>Waits for the service's bcdedit.exe run, which it does not wait for.</summary>
         public void SetLevel(string level)
         {
             Client.strNxBitSetting = level;
-            for (int i = 0; i < 100 && StoredLevel() != level; i++) Thread.Sleep(50);
+            StoredLevel(level);
         }
 
         public void Dispose()

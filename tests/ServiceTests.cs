@@ -33,7 +33,7 @@ namespace Security.Tests
         public void Level_SetThroughClient_ReadsBackFromService()
         {
             fx.SetLevel("AlwaysOn");
-            Assert.Equal("AlwaysOn", fx.StoredLevel());
+            Assert.Equal("AlwaysOn", fx.StoredLevel("AlwaysOn"));
             Assert.Equal(" AlwaysOn", fx.Client.strNxBitSetting);
         }
 

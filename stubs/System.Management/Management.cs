@@ -1,21 +1,21 @@
 // Stand-in for the framework's System.Management (WMI), which throws NotImplementedException
 // under Mono. It answers the one query eProtectionCommonFunction.GetSystemUUID makes,
-// "select * from Win32_ComputerSystemProduct", from the machine's SMBIOS UUID; with no readable
-// UUID the product has no UUID property.
+// "select * from Win32_ComputerSystemProduct", from the machine's SMBIOS UUID
+// ($PRODUCT_UUID_PATH, else /sys/class/dmi/id/product_uuid); with none readable the product
+// has no UUID.
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 
 namespace System.Management
 {
     public class ObjectQuery
     {
+        internal readonly string QueryString;
+
         public ObjectQuery(string query)
         {
             QueryString = query;
         }
-
-        public string QueryString { get; private set; }
     }
 
     public class WqlObjectQuery : ObjectQuery
@@ -25,35 +25,48 @@ namespace System.Management
 
     public class ManagementObject
     {
-        private readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        private readonly string uuid;
 
-        internal ManagementObject(Dictionary<string, object> properties)
+        internal ManagementObject(string uuid)
         {
-            this.properties = properties;
+            this.uuid = uuid;
         }
 
         public object this[string propertyName]
         {
-            get
-            {
-                object value;
-                return properties.TryGetValue(propertyName, out value) ? value : null;
-            }
+            get { return string.Equals(propertyName, "UUID", StringComparison.OrdinalIgnoreCase) ? uuid : null; }
         }
     }
 
     public class ManagementObjectCollection : IEnumerable
     {
-        private readonly List<ManagementObject> objects;
+        private readonly ArrayList objects = new ArrayList();
 
-        internal ManagementObjectCollection(List<ManagementObject> objects)
+        internal ManagementObjectCollection(ObjectQuery query)
         {
-            this.objects = objects;
+            if (query.QueryString.Trim().ToLowerInvariant().EndsWith("from win32_computersystemproduct"))
+            {
+                objects.Add(new ManagementObject(ReadUuid()));
+            }
         }
 
         public IEnumerator GetEnumerator()
         {
             return objects.GetEnumerator();
+        }
+
+        /// <summary>The SMBIOS UUID, upper-case as WMI gives it; null when it cannot be read.</summary>
+        private static string ReadUuid()
+        {
+            try
+            {
+                string uuid = File.ReadAllText(Environment.GetEnvironmentVariable("PRODUCT_UUID_PATH") ?? "/sys/class/dmi/id/product_uuid").Trim();
+                return uuid.Length > 0 ? uuid.ToUpperInvariant() : null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 
@@ -68,33 +81,7 @@ namespace System.Management
 
         public ManagementObjectCollection Get()
         {
-            List<ManagementObject> found = new List<ManagementObject>();
-            if (query.QueryString.Trim().ToLowerInvariant().EndsWith("from win32_computersystemproduct"))
-            {
-                Dictionary<string, object> product = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                string uuid = ReadUuid();
-                if (uuid != null)
-                {
-                    product["UUID"] = uuid;
-                }
-                found.Add(new ManagementObject(product));
-            }
-            return new ManagementObjectCollection(found);
-        }
-
-        /// <summary>The SMBIOS UUID, upper-case as WMI gives it; null when it cannot be read.</summary>
-        private static string ReadUuid()
-        {
-            string path = Environment.GetEnvironmentVariable("PRODUCT_UUID_PATH") ?? "/sys/class/dmi/id/product_uuid";
-            try
-            {
-                string uuid = File.ReadAllText(path).Trim();
-                return uuid.Length > 0 ? uuid.ToUpperInvariant() : null;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return new ManagementObjectCollection(query);
         }
     }
 }

@@ -63,13 +63,17 @@ namespace Security.Tests
             {
                 Func<string, PropertyInfo> p = n => type.GetProperty(n, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
                 c.Size = new Size(75, 23);
+                int changed = 0;
+                c.EnabledChanged += (s, e) => changed++;
                 Assert.Equal(f[0], At(c, null, 37));
                 Assert.Equal(f[1], At(c, "OnMouseHover", 37));
                 Assert.Equal(f[2], At(c, "OnMouseDown", 37));
+                Assert.Equal(f[1], At(c, "OnMouseUp", 37));
                 Assert.Equal(f[0], At(c, "OnMouseLeave", 37));
                 c.Enabled = false;
                 Assert.Equal(f[3], At(c, null, 37));
                 c.Enabled = true;
+                Assert.Equal(2, changed);
 
                 // Compose: caps, the middle stretched between.
                 p("ComposeBmp").SetValue(c, true);
@@ -80,6 +84,8 @@ namespace Security.Tests
                 p("ComposeBmp").SetValue(c, false);
                 p("AutoSize").SetValue(c, true);
                 c.Size = new Size(200, 50);
+                Assert.Equal(new Size(75, 23), c.Size);
+                p("EntireBmp").SetValue(c, null);
                 Assert.Equal(new Size(75, 23), c.Size);
             }
         }
@@ -96,8 +102,12 @@ namespace Security.Tests
                 Assert.Equal("d8d0c0 c8b4a0 b8b8b8", At(p, null, 37, 112, 262));
                 Assert.Equal("ff0000", At(p, "OnMouseHover", 150));
                 Assert.Equal("000080", At(p, "OnMouseDown", 150));
+                Assert.Equal("ff0000", At(p, "OnMouseUp", 150));
+                int changed = 0;
+                p.EnabledChanged += (s, e) => changed++;
                 p.Enabled = false;
                 Assert.Equal("808080", At(p, null, 150));
+                Assert.Equal(1, changed);
             }
         }
 
@@ -116,8 +126,10 @@ namespace Security.Tests
                 Assert.True(shows(null, 0));
                 Assert.True(shows("OnMouseHover", 1));
                 Assert.True(shows("OnMouseDown", 2));
+                Assert.True(shows("OnMouseUp", 1));
                 type.GetProperty("Checked").SetValue(c, true);
-                Assert.True(shows(null, 6));
+                Assert.True(shows(null, 5));
+                Assert.True(shows("OnMouseDown", 6));
                 Assert.True(shows("OnMouseLeave", 4));
                 Assert.NotEqual(Glyph(il.Images[0], 0), Glyph(il.Images[4], 0));
             }
@@ -150,8 +162,12 @@ namespace Security.Tests
                 // Held down, a hover keeps the pressed frame.
                 On(a, "OnMouseDown");
                 Assert.Equal("0000ff", At(a, "OnMouseHover", 20));
+                Assert.Equal("00ff00", At(a, "OnMouseUp", 20));
+                int changed = 0;
+                a.EnabledChanged += (s, e) => changed++;
                 a.Enabled = false;
                 Assert.Equal("ffff00", At(a, null, 20));
+                Assert.Equal(1, changed);
             }
         }
 

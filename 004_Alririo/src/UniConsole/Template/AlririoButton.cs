@@ -172,6 +172,7 @@ namespace UniConsole.Template
 				b = new SolidBrush(Color.FromArgb(100,100,100));
 
 			g.DrawString(this.Text, this.Font, b, x, y);
+			b.Dispose();
 		}
 
 		///
@@ -183,13 +184,14 @@ namespace UniConsole.Template
 
 			Brush b = new SolidBrush(this.BackColor);
 			g.FillRectangle( b, this.ClientRectangle );
+			b.Dispose();
 
 			DrawImage( g );
 			DrawText( g );
 		}
 
 		/// <summary>
-		/// Only the stored state changes here; no repaint is requested.
+		/// The stored state changes here; the base repaints and raises EnabledChanged.
 		/// </summary>
 		protected override void OnEnabledChanged(EventArgs e)
 		{
@@ -201,6 +203,7 @@ namespace UniConsole.Template
 			{
 				m_State = ControlState.Disabled;
 			}
+			base.OnEnabledChanged (e);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -212,6 +215,16 @@ namespace UniConsole.Template
 			bMouseDown = true;
 
 			m_State = ControlState.Pressed;
+			this.Invalidate();
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			bMouseDown = false;
+			// Set before the base raises Click, so that a handler disabling the button keeps the
+			// disabled frame.
+			m_State = ControlState.Hover;
+			base.OnMouseUp (e);
 			this.Invalidate();
 		}
 

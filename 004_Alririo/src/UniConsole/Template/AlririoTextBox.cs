@@ -78,6 +78,7 @@ namespace UniConsole.Template
 
 		protected override void OnStyleChanged(EventArgs e)
 		{
+			base.OnStyleChanged (e);
 			base.BorderStyle = BorderStyle.FixedSingle;
 		}
 

@@ -43,7 +43,7 @@ namespace Alririo.Style.Controls
 			this.UpdateStyles();
 
 			ResourceManager rm = new ResourceManager(typeof(Resources).FullName,typeof(Resources).Assembly);
-			_checkBoxImage = new ImageList();
+			_checkBoxImage = new ImageList(this.components);
 			this.Font = new System.Drawing.Font("Arial", 10, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 			// The image size has to be set before AddStrip, since the strip is cut into 13x13
 			// images of that size.
@@ -66,6 +66,7 @@ namespace Alririo.Style.Controls
 			RectangleF textArea = new RectangleF(rect.Left + offsetX, rect.Top + textTop - 1 , textHeight, textSize.Height * lineNo);
 			Brush textBrush = new SolidBrush(System.Drawing.Color.Black);
 			g.DrawString(this.Text, this.Font, textBrush, textArea, StringFormat.GenericDefault);
+			textBrush.Dispose();
 		}
 
 		private void DrawCheck(Graphics g)
@@ -116,6 +117,7 @@ namespace Alririo.Style.Controls
 
 			Brush b = new SolidBrush(this.BackColor);
 			g.FillRectangle( b, rc );
+			b.Dispose();
 
 			DrawCheck(g);
 			DrawText(g, rc);
@@ -151,6 +153,17 @@ namespace Alririo.Style.Controls
 			if( m_State != ButtonStates.PRESSED )
 			{
 				this.m_State = ButtonStates.PRESSED;
+				this.Refresh();
+			}
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp (e);
+			// Released over the control, it shows the hover image again.
+			if( m_State != ButtonStates.HOVER )
+			{
+				this.m_State = ButtonStates.HOVER;
 				this.Refresh();
 			}
 		}

@@ -183,6 +183,7 @@ namespace Alririo.Style.Controls
 				b = new SolidBrush(Color.FromArgb(100,100,100));
 
 			g.DrawString(this.Text, this.Font, b, x, y);
+			b.Dispose();
 		}
 
 		///
@@ -206,6 +207,7 @@ namespace Alririo.Style.Controls
 
 			Brush b = new SolidBrush(this.BackColor);
 			g.FillRectangle( b, this.ClientRectangle );
+			b.Dispose();
 
 			DrawImage( g );
 			DrawText( g );
@@ -221,6 +223,7 @@ namespace Alririo.Style.Controls
 			{
 				m_State = ButtonStates.DISABLED;
 			}
+			base.OnEnabledChanged (e);
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
@@ -228,6 +231,15 @@ namespace Alririo.Style.Controls
 			base.OnMouseDown (e);
 
 			m_State = ButtonStates.PRESSED;
+			this.Invalidate();
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			// Set before the base raises Click, so that a handler disabling the button keeps the
+			// disabled frame.
+			m_State = ButtonStates.HOVER;
+			base.OnMouseUp (e);
 			this.Invalidate();
 		}
 
@@ -276,7 +288,7 @@ namespace Alririo.Style.Controls
 			{
 				m_EntireBmp = value;
 
-				if( m_bAutoSize )
+				if( m_bAutoSize && m_EntireBmp != null )
 				{
 					// With AutoSize on, the control takes the size of one frame; a 400x30 strip
 					// gives 100x30.

@@ -152,6 +152,7 @@ namespace Alririo.Style.Controls
 				brush = new SolidBrush(Color.FromArgb(100, 100, 100));
 		
 			g.DrawString(this.Text, this.Font, brush, x, y);
+			brush.Dispose();
 		}
 
 		/// <summary>
@@ -178,7 +179,8 @@ namespace Alririo.Style.Controls
 			Graphics g = pe.Graphics;
 			// The back color is filled first so it shows wherever the state has no bitmap. The
 			// base paint is not called, so none of the Button's own drawing appears.
-			g.FillRectangle(new SolidBrush(this.BackColor), this.ClientRectangle);
+			using(SolidBrush brush = new SolidBrush(this.BackColor))
+				g.FillRectangle(brush, this.ClientRectangle);
 			DrawImage(g);
 			DrawText(g);
 		}
@@ -195,6 +197,7 @@ namespace Alririo.Style.Controls
 			else
 				m_State = ButtonStates.DISABLED;
 			this.Invalidate();
+			base.OnEnabledChanged (e);
 		}
 
 		/// <summary>
@@ -207,6 +210,20 @@ namespace Alririo.Style.Controls
 			// A disabled button keeps its DISABLED state but is still repainted.
 			if(this.Enabled == true)
 				m_State = ButtonStates.PRESSED;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// The event handler called when mouse up
+		/// </summary>
+		/// <param name="e"></param>
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			// Set before the base raises Click, so that a handler disabling the button keeps the
+			// disabled state.
+			if(this.Enabled == true)
+				m_State = ButtonStates.HOVER;
+			base.OnMouseUp (e);
 			this.Invalidate();
 		}
 

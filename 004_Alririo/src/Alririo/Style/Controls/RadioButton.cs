@@ -58,6 +58,7 @@ namespace Alririo.Style.Controls
                 {
                     components.Dispose();
                 }
+                imageListRadio.Dispose();
             }
             base.Dispose( disposing );
         }
@@ -84,7 +85,8 @@ namespace Alririo.Style.Controls
 		    size = g.MeasureString(this.Text, Font, width, StringFormat.GenericDefault);
 		    float y = (rect.Height - size.Height) / 2;
 		    // The caption is always drawn in black, whatever ForeColor is set to.
-		    g.DrawString(this.Text, this.Font, new SolidBrush(Color.Black), rect.Left + offsetX, rect.Top + y + 1, StringFormat.GenericDefault);
+		    using(SolidBrush brush = new SolidBrush(Color.Black))
+			    g.DrawString(this.Text, this.Font, brush, rect.Left + offsetX, rect.Top + y + 1, StringFormat.GenericDefault);
 	    }
 
 	    private void DrawRadio(Graphics g)
@@ -129,7 +131,8 @@ namespace Alririo.Style.Controls
 		    base.OnPaint (pe);
 		    Graphics g = pe.Graphics;
 		    Rectangle rect = this.ClientRectangle;
-		    g.FillRectangle(new SolidBrush(this.BackColor), rect);
+		    using(SolidBrush brush = new SolidBrush(this.BackColor))
+			    g.FillRectangle(brush, rect);
 		    DrawRadio(g);
 		    DrawText(g, rect);
 	    }
@@ -168,6 +171,17 @@ namespace Alririo.Style.Controls
 		    if(m_State != ButtonStates.PRESSED)
 		    {
 			    m_State = ButtonStates.PRESSED;
+			    this.Refresh();
+		    }
+	    }
+
+	    protected override void OnMouseUp(MouseEventArgs e)
+	    {
+		    base.OnMouseUp (e);
+		    // Released over the control, it shows the hover glyph again.
+		    if(m_State != ButtonStates.HOVER)
+		    {
+			    m_State = ButtonStates.HOVER;
 			    this.Refresh();
 		    }
 	    }

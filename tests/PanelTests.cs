@@ -43,7 +43,7 @@ namespace Security.Tests
             return found;
         }
 
-        /// <summary>Closes with the prompt answered; the stand-ins it ran, in any order (they run at once).</summary>
+        /// <summary>Closes with the prompt answered; the stand-ins it ran, in the order they ran.</summary>
         private static string[] Close(eSecurity.eSecurity panel, DialogResult answer, int expected)
         {
             File.Delete(Calls);
@@ -54,7 +54,7 @@ namespace Security.Tests
                 Thread.Sleep(100);
                 if (File.Exists(Calls)) calls = File.ReadAllLines(Calls);
             }
-            return calls.OrderBy(c => c).ToArray();
+            return calls;
         }
 
         [Fact]
@@ -78,7 +78,14 @@ namespace Security.Tests
             using (eSecurity.eSecurity panel = Panel("OptIn"))
             {
                 F<RadioButton>(panel, "radioPartialApp").Checked = true;
-                Assert.Equal(new[] { "bootcfg ", "shutdown -r -t 0" }, Close(panel, DialogResult.Yes, 2));
+                // With a bootcfg that takes a second, the restart still waits for it.
+                string slow = Path.Combine(fx.Dir, "slow"), path = Environment.GetEnvironmentVariable("PATH");
+                Directory.CreateDirectory(slow);
+                File.WriteAllText(Path.Combine(slow, "bootcfg"), "#!/bin/sh\nsleep 1\nexec \"" + Path.Combine(ServiceFixture.Stubs, "bootcfg") + "\" \"$@\"\n");
+                Mono.Unix.Native.Syscall.chmod(Path.Combine(slow, "bootcfg"), Mono.Unix.Native.FilePermissions.S_IRWXU);
+                Environment.SetEnvironmentVariable("PATH", slow + ":" + path);
+                try { Assert.Equal(new[] { "bootcfg ", "shutdown -r -t 0" }, Close(panel, DialogResult.Yes, 2)); }
+                finally { Environment.SetEnvironmentVariable("PATH", path); }
                 Assert.Equal("OptOut", fx.StoredLevel("OptOut"));
             }
             using (eSecurity.eSecurity panel = Panel("OptOut"))

@@ -38,7 +38,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly ArrayList objects = new ArrayList();
 
@@ -55,6 +55,8 @@ namespace System.Management
             return objects.GetEnumerator();
         }
 
+        public void Dispose() { }
+
         /// <summary>The SMBIOS UUID, upper-case as WMI gives it; null when it cannot be read.</summary>
         private static string ReadUuid()
         {
@@ -70,7 +72,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly ObjectQuery query;
 
@@ -83,5 +85,7 @@ namespace System.Management
         {
             return new ManagementObjectCollection(query);
         }
+
+        public void Dispose() { }
     }
 }

@@ -105,6 +105,8 @@ namespace eProtection
                         }
                     }
 
+                    FreeSid(pBuiltInAdministratorsSID);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(pTokenInformation);
                 }
                 return false;
 
@@ -326,13 +328,14 @@ namespace eProtection
 
             try
             {
-                RegistryKey manageStatusKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\alririo\\Empowering Technology 2.5\\Framework\\Plugins\\eLock", false);
-
-                if (Convert.ToInt32(manageStatusKey.GetValue("ISManagedByLANScope").ToString()) == 1)
+                using (RegistryKey manageStatusKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\alririo\\Empowering Technology 2.5\\Framework\\Plugins\\eLock", false))
                 {
-                    return true;
+                    if (Convert.ToInt32(manageStatusKey.GetValue("ISManagedByLANScope").ToString()) == 1)
+                    {
+                        return true;
+                    }
+                    return false;
                 }
-               return false;
             }
             catch
             {
@@ -359,8 +362,9 @@ namespace eProtection
                 ASCIIEncoding ascii = new ASCIIEncoding();
 
                 WqlObjectQuery query = new WqlObjectQuery("select * from Win32_ComputerSystemProduct");
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-                foreach (ManagementObject queryObj in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+                using (ManagementObjectCollection queryObjs = searcher.Get())
+                foreach (ManagementObject queryObj in queryObjs)
                 {
                     if (queryObj["UUID"] != null)
                     {

@@ -14,8 +14,8 @@ namespace eSecurity
     internal enum DepSetting
     {
         AlwaysOff = 0,
-        OptIn = 1,
-        OptOut = 2,
-        AlwaysOn = 3
+        OptIn = 2,
+        OptOut = 3,
+        AlwaysOn = 1
     }
 }

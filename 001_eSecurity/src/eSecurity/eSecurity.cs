@@ -56,7 +56,7 @@ namespace eSecurity
                 if (process.Id != current.Id)
                 {
                     //Make sure that the process is running from the exe file. 
-                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName.ToString())
+                    if (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName.ToString())
                     {
                         //Return the other process instance. 
                         return process;
@@ -707,6 +707,8 @@ namespace eSecurity
 
                     if (result1 == DialogResult.Yes)
                     {
+                        // The restart waits until bootcfg has written the change.
+                        p.WaitForExit();
                         // 4.3.重開機
                         p.StartInfo.FileName = "shutdown";
                         // -r restarts rather than powers off, and -t 0 means no delay.
@@ -755,8 +757,6 @@ namespace eSecurity
                     //新移動值=原始滑鼠座標值-(原始滑鼠座標-新滑鼠座標)
                     Form.ActiveForm.Location = new Point((Form.ActiveForm.Location.X + (e.X - iForm_x)),
                         (Form.ActiveForm.Location.Y + (e.Y - iForm_y)));
-                    iForm_x = e.X;
-                    iForm_y = e.Y;
                     iTotalMovement = 0;
                 }
             }
@@ -841,6 +841,8 @@ namespace eSecurity
 
                     if (result1 == DialogResult.Yes)
                     {
+                        // The restart waits until bootcfg has written the change.
+                        p.WaitForExit();
                         // 4.3.重開機
                         p.StartInfo.FileName = "shutdown";
                         p.StartInfo.Arguments = "-r -t 0";

@@ -69,7 +69,8 @@ namespace UniConsole.Template
             // 4.5, and one more pixel is added when drawing.
             float offsetY = (rect.Height - stringSize.Height) / 2;
 
-            g.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), offsetX + rect.Left, rect.Top + offsetY + 1, format);
+            using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                g.DrawString(this.Text, this.Font, brush, offsetX + rect.Left, rect.Top + offsetY + 1, format);
         }
 
         private void DrawRadio(Graphics g)
@@ -125,7 +126,8 @@ namespace UniConsole.Template
             Rectangle rect = this.ClientRectangle;
 
             // The background is filled before the image and text so that they are painted over it.
-            g.FillRectangle(new SolidBrush(this.BackColor), rect);
+            using (SolidBrush brush = new SolidBrush(this.BackColor))
+                g.FillRectangle(brush, rect);
 
             DrawRadio(g);
             DrawText(g, rect);
@@ -161,6 +163,17 @@ namespace UniConsole.Template
             if (m_State != ControlState.Pressed)
             {
                 m_State = ControlState.Pressed;
+                this.Refresh();
+            }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            // Released over the control, it shows the hover image again.
+            if (m_State != ControlState.Hover)
+            {
+                m_State = ControlState.Hover;
                 this.Refresh();
             }
         }

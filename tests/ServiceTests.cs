@@ -34,7 +34,7 @@ namespace Security.Tests
         {
             fx.SetLevel("AlwaysOn");
             Assert.Equal("AlwaysOn", fx.StoredLevel("AlwaysOn"));
-            Assert.Equal(" AlwaysOn", fx.Client.strNxBitSetting);
+            Assert.Equal("AlwaysOn", fx.Client.strNxBitSetting);
         }
 
         [Fact]

@@ -102,7 +102,9 @@ namespace eProtection.Client
         //
         public bool LogOn()
         {
-            return serv.LogOn();       
+            if((object)serv != null)
+                return serv.LogOn();
+            return false;
         }
 
 

@@ -49,7 +49,10 @@ namespace eProtection.Serv.Main
                 ProcessStartInfo info = new ProcessStartInfo("bcdDumpData.bat");
                 info.WorkingDirectory = str + "\\Service";
                 info.WindowStyle = ProcessWindowStyle.Minimized;
-                Process.Start(info);
+                using (Process p = Process.Start(info))
+                {
+                    p.WaitForExit();
+                }
                 using (StreamReader sr = new StreamReader(str + "\\Service\\bcdData.txt"))
                 {
                     string strData;
@@ -57,7 +60,7 @@ namespace eProtection.Serv.Main
                     {
                         if (strData.IndexOf("nx") == 0)
                         {
-                            StrNxBitSetting = strData.Substring(strData.LastIndexOf(' '));
+                            StrNxBitSetting = strData.Substring(strData.LastIndexOf(' ') + 1);
                         }
                     }
                 }
@@ -102,6 +105,7 @@ namespace eProtection.Serv.Main
                         strGetSetdata[1] = rkGetSet.GetValue(names[i]).ToString();
                         aryExceptionList.Add(strGetSetdata);
                     }
+                    rkGetSet.Close();
                 }
                 return aryExceptionList;
                 
@@ -132,6 +136,7 @@ namespace eProtection.Serv.Main
                     strGetSetdata = (string[])value[i];
                         rkGetSet.SetValue(strGetSetdata[0].ToString(), strGetSetdata[1].ToString());
                 }
+                rkGetSet.Close();
                
             }
         }
@@ -146,7 +151,7 @@ namespace eProtection.Serv.Main
                 {
                     ProcessStartInfo info = new ProcessStartInfo("bcdDumpData.bat");
                     info.WindowStyle = ProcessWindowStyle.Minimized;
-                    Process.Start(info);
+                    Process.Start(info).Dispose();
                     Thread.Sleep(5000);
                     using (StreamReader sr = new StreamReader("bcdData.txt"))
                     {
@@ -155,7 +160,7 @@ namespace eProtection.Serv.Main
                         {
                             if (strData.IndexOf("nx") == 0)
                             {
-                                nxValue = strData.Substring(strData.LastIndexOf(' '));
+                                nxValue = strData.Substring(strData.LastIndexOf(' ') + 1);
                                 return nxValue;
                             }
                         }
@@ -176,7 +181,7 @@ namespace eProtection.Serv.Main
                 ProcessStartInfo info = new ProcessStartInfo("bcdedit.exe", "/Set nx " + value.Trim());
                 info.WindowStyle = ProcessWindowStyle.Minimized;
                 info.WorkingDirectory = System.Environment.SystemDirectory;
-                Process.Start(info);
+                Process.Start(info).Dispose();
             }
         }
   

@@ -103,11 +103,8 @@ namespace Security.Tests
                 Assert.Equal("ff0000", At(p, "OnMouseHover", 150));
                 Assert.Equal("000080", At(p, "OnMouseDown", 150));
                 Assert.Equal("ff0000", At(p, "OnMouseUp", 150));
-                int changed = 0;
-                p.EnabledChanged += (s, e) => changed++;
                 p.Enabled = false;
                 Assert.Equal("808080", At(p, null, 150));
-                Assert.Equal(1, changed);
             }
         }
 

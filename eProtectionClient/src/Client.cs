@@ -89,7 +89,7 @@ namespace eProtection.Client
         {
             get
             {
-                if((object)serv != null)
+                if(serv != null)
                     return serv.IsSuperUserLoggedOn;
                 return false;
             }
@@ -102,7 +102,7 @@ namespace eProtection.Client
         //
         public bool LogOn()
         {
-            if((object)serv != null)
+            if(serv != null)
                 return serv.LogOn();
             return false;
         }
@@ -114,9 +114,7 @@ namespace eProtection.Client
         {
             get
             {
-                ArrayList retArray = serv.aryGetSetExceptionList;
-
-                return retArray;
+                return serv.aryGetSetExceptionList;
             }
             set
             {
@@ -128,9 +126,7 @@ namespace eProtection.Client
         {
             get
             {
-                string retValue = "";
-                retValue = serv.strNxBitSetting;
-                return retValue;
+                return serv.strNxBitSetting;
             }
             set
             {

@@ -53,7 +53,7 @@ namespace eProtection
                     // Administrators alias; the remaining six are unused.
                     bool bRetVal = AllocateAndInitializeSid(
                         ref SecurityNtAuthority,
-                        (byte)2,
+                        2,
                         SECURITY_BUILTIN_DOMAIN_RID,
                         DOMAIN_ALIAS_RID_ADMINS,
                         0, 0, 0, 0, 0, 0,
@@ -99,7 +99,7 @@ namespace eProtection
                                 }
                                 // Steps one SID_AND_ATTRIBUTES entry: 8 bytes on 32-bit, 16 on
                                 // 64-bit because of padding after the int.
-                                pGroups = (IntPtr)((Int64)(IntPtr)pGroups + Marshal.SizeOf(typeof(SID_AND_ATTRIBUTES)));
+                                pGroups = (IntPtr)((Int64)pGroups + Marshal.SizeOf(typeof(SID_AND_ATTRIBUTES)));
                             }
 
                         }
@@ -375,14 +375,14 @@ namespace eProtection
                         {
                             for (int i = 0; i < 8; i++)
                             {
-                                result += b[len - i - 1] * (long)(Math.Pow(8, (double)i));
+                                result += b[len - i - 1] * (long)(Math.Pow(8, i));
                             }
                         }
                         else
                         {
                             for (int i = 0; i < b.Length; i++)
                             {
-                                result += b[len - i - 1] * (long)(Math.Pow(8, (double)i));
+                                result += b[len - i - 1] * (long)(Math.Pow(8, i));
                             }
                         }
 
@@ -394,7 +394,7 @@ namespace eProtection
                         b = ascii.GetBytes(uuid.ToCharArray());
                         for (int i = 0; i < 8; i++)
                         {
-                            result += b[i] * (long)(Math.Pow(8, (double)i));
+                            result += b[i] * (long)(Math.Pow(8, i));
                         }
                     }
                 }

@@ -136,9 +136,7 @@ namespace eSecurity
             // Matching is case- and space-insensitive, so " OptOut " selects radioPartialApp. A
             // non-empty value that matches none of the four names leaves CurrentSetting at its
             // field default with no radio selected.
-            string org = "";
-            org = client.strNxBitSetting.ToString();
-            org = org.Trim().ToLower();
+            string org = client.strNxBitSetting.Trim().ToLower();
 
             // An empty setting is shown as, and compared against, OptIn.
             if (org.Length > 0)
@@ -197,7 +195,7 @@ namespace eSecurity
             toolTip2.Active = true;
             // Only a return of exactly 1 swaps in pictureBox2 with the XD tooltip. Any other value
             // keeps pictureBox1 with the NOXD tooltip.
-            if (CheckXDBit.XD() == (int)1)
+            if (CheckXDBit.XD() == 1)
             {
                 pictureBox2.Visible = true;
                 pictureBox1.Visible = false;
@@ -599,10 +597,7 @@ namespace eSecurity
         /// </summary>
         private string LanguageConvert(string OrigLanguage)
         {
-            string[] splitLanguage = new string[1]; 
-            string s = "-"; 
-            char[] cSeparator=s.ToCharArray(); 
-            splitLanguage = OrigLanguage.Split(cSeparator); 
+            string[] splitLanguage = OrigLanguage.Split('-');
             switch (splitLanguage[0])
             {
                 case "zh":

@@ -40,20 +40,20 @@ namespace eProtection.Serv.Main
         {
             try
             {
-                string str = null;
+                string installPath = null;
                 RegistryKey rkSyst= Registry.LocalMachine.OpenSubKey(@"SOFTWARE\alririo\eProtection", false);    
                 if (rkSyst != null)
                 {
-                    str = rkSyst.GetValue("InstallPath").ToString();
+                    installPath = rkSyst.GetValue("InstallPath").ToString();
                 }
                 ProcessStartInfo info = new ProcessStartInfo("bcdDumpData.bat");
-                info.WorkingDirectory = str + "\\Service";
+                info.WorkingDirectory = installPath + "\\Service";
                 info.WindowStyle = ProcessWindowStyle.Minimized;
                 using (Process p = Process.Start(info))
                 {
                     p.WaitForExit();
                 }
-                using (StreamReader sr = new StreamReader(str + "\\Service\\bcdData.txt"))
+                using (StreamReader sr = new StreamReader(installPath + "\\Service\\bcdData.txt"))
                 {
                     string strData;
                     while ((strData = sr.ReadLine()) != null)
@@ -88,7 +88,7 @@ namespace eProtection.Serv.Main
             get
             {
                 ArrayList aryExceptionList = new ArrayList();
-                string[] strGetSetdata = new string[2];
+                string[] strGetSetdata;
 
                 aryExceptionList.Clear();
                 RegistryKey rkGetSet;
@@ -112,7 +112,7 @@ namespace eProtection.Serv.Main
             }
             set
             {
-                string[] strGetSetdata = new string[2];
+                string[] strGetSetdata;
 
                 RegistryKey rkGetSet = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers",RegistryKeyPermissionCheck.ReadWriteSubTree);
 

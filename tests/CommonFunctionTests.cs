@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Security.Tests
 {
-    /// <summary>eProtectionCommonFunction: one test per job (administrator check, managed node, UUID, log).</summary>
+    /// <summary>eProtectionCommonFunction: the administrator check, the managed-node check, the UUID and the log.</summary>
     public class CommonFunctionTests : IDisposable
     {
         private const string ELock = "SOFTWARE\\alririo\\Empowering Technology 2.5\\Framework\\Plugins\\eLock";

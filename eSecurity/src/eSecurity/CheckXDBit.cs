@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace eSecurity
 {
     /// <summary>
-    /// Ceck XD Bit Support Function.
+    /// Check XD Bit Support Function.
     /// </summary>
     public class CheckXDBit
     {

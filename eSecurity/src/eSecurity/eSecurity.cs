@@ -663,7 +663,7 @@ namespace eSecurity
             // Seeded with CurrentSetting so that an unchecked group counts as unchanged. This
             // happens when the stored value matched none of the four names.
             DepSetting xbRadioStatus = CurrentSetting;
-            // 3.選擇的XDB機制，是否與先前不同
+            // 選擇的XDB機制，是否與先前不同
             if (radioAlwaysOff.Checked)
             {
                 xbRadioStatus = DepSetting.AlwaysOff;
@@ -686,14 +686,14 @@ namespace eSecurity
                 //設定client的nxBit setting字串的內容，再傳給C++去執行
                 client.strNxBitSetting = xbRadioStatus.ToString();
 
-                // 4.是否立即重開機
+                // 是否立即重開機
                 ResourceManager langTable = new ResourceManager(typeof(eSecurity));
                 // Button2 (No) is the default, so pressing Enter applies the change without
                 // restarting.
                 DialogResult result1 = MessageBox.Show(langTable.GetString("restart"), langTable.GetString("restartTitle"), System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button2);
                 if (result1 != DialogResult.Cancel)
                 {
-                    // 4.1.改boot.ini、4.2.廣播boot.ini訊息
+                    // 改boot.ini、廣播boot.ini訊息
                     Process p = new Process();
                     p.StartInfo.FileName = "bootcfg";
                     p.StartInfo.Arguments = bootcfgString;
@@ -704,7 +704,7 @@ namespace eSecurity
                     {
                         // The restart waits until bootcfg has written the change.
                         p.WaitForExit();
-                        // 4.3.重開機
+                        // 重開機
                         p.StartInfo.FileName = "shutdown";
                         // -r restarts rather than powers off, and -t 0 means no delay.
                         p.StartInfo.Arguments = "-r -t 0";
@@ -797,7 +797,7 @@ namespace eSecurity
         private void labelMenu_Click(object sender, System.EventArgs e)
         {
             DepSetting xbRadioStatus = CurrentSetting;
-            // 3.選擇的XDB機制，是否與先前不同
+            // 選擇的XDB機制，是否與先前不同
             if (radioAlwaysOff.Checked)
             {
                 xbRadioStatus = DepSetting.AlwaysOff;
@@ -821,13 +821,13 @@ namespace eSecurity
                 // bootcfgString already holds.
                 this.bootcfgString += "/noexecute=" + xbRadioStatus.ToString() + "\" /ID 1";
 
-                // 4.是否立即重開機
+                // 是否立即重開機
 
                 ResourceManager langTable = new ResourceManager(typeof(eSecurity));
                 DialogResult result1 = MessageBox.Show(langTable.GetString("restart"), langTable.GetString("restartTitle"), System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button2);
                 if (result1 != DialogResult.Cancel)
                 {
-                    // 4.1.改boot.ini、4.2.廣播boot.ini訊息
+                    // 改boot.ini、廣播boot.ini訊息
                     Process p = new Process();
                     p.StartInfo.FileName = "bootcfg";
                     p.StartInfo.Arguments = bootcfgString;
@@ -838,7 +838,7 @@ namespace eSecurity
                     {
                         // The restart waits until bootcfg has written the change.
                         p.WaitForExit();
-                        // 4.3.重開機
+                        // 重開機
                         p.StartInfo.FileName = "shutdown";
                         p.StartInfo.Arguments = "-r -t 0";
                         p.Start();
